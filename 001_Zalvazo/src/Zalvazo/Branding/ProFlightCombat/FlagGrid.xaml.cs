@@ -8,9 +8,7 @@ using Framework;
 using Zalvazo.CustomArgs;
 using Zalvazo.ProfileEvents;
 using Pr0fileEditorForms;
-using Zalvazo.Interfaces;
 using Zalvazo.Localization;
-using Zalvazo.Common;
 namespace Zalvazo.Branding.ProFlightCombat {
 	public partial class FlagGrid : UserControl {
 		#region construction
