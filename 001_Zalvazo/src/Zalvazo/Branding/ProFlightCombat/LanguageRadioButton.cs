@@ -3,6 +3,9 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Windows.Media;
 
+// The theme style that gives LanguageRadioButton its template is in this assembly's
+// themes/generic.xaml.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
 
 namespace Zalvazo.Branding.ProFlightCombat
 {

@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace Zalvazo.WPF_ControlLib
+{
+    public class ObjectRadioButton : RadioButton
+    {
+    }
+}
