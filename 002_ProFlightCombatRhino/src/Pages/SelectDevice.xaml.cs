@@ -21,11 +21,11 @@ namespace ProFlightCombat.Rhino.Pages
         }
 
         /// <summary>
-        /// The callback runs only when the value changes, so a button stays enabled while its
-        /// property holds the default false, until it is set true and back.
+        /// The callback runs only when the value changes, so the default is true, as the buttons
+        /// start enabled; setting false disables the button.
         /// </summary>
-        public static readonly DependencyProperty IsStickEnabledProperty = DependencyProperty.Register("IsStickEnabled", typeof(bool), typeof(SelectDevice), new PropertyMetadata(new PropertyChangedCallback(Event_IsStickEnabledProperty_Changed)));
-        public static readonly DependencyProperty IsThrottleEnabledProperty = DependencyProperty.Register("IsThrottleEnabled", typeof(bool), typeof(SelectDevice), new PropertyMetadata(new PropertyChangedCallback(Event_IsThrottleEnabledProperty_Changed)));
+        public static readonly DependencyProperty IsStickEnabledProperty = DependencyProperty.Register("IsStickEnabled", typeof(bool), typeof(SelectDevice), new PropertyMetadata(true, new PropertyChangedCallback(Event_IsStickEnabledProperty_Changed)));
+        public static readonly DependencyProperty IsThrottleEnabledProperty = DependencyProperty.Register("IsThrottleEnabled", typeof(bool), typeof(SelectDevice), new PropertyMetadata(true, new PropertyChangedCallback(Event_IsThrottleEnabledProperty_Changed)));
 
 
         public event RoutedEventHandler StickSelected
