@@ -22,7 +22,7 @@ namespace Zalvazo.WPF_ControlLib
         public static readonly DependencyProperty SaturationXProperty = RegisterProperty("SaturationX", typeof(double), 1.0, SaturationXChangedEvent);
         public static readonly DependencyProperty SaturationYProperty = RegisterProperty("SaturationY", typeof(double), 1.0, SaturationYChangedEvent);
 
-        private readonly Pen m_pen = new Pen(Brushes.White, 2.0);
+        private readonly Pen m_pen = new Pen(SystemColors.WindowTextBrush, 2.0);
 
         public event RoutedEventHandler CurveTypeChanged
         {

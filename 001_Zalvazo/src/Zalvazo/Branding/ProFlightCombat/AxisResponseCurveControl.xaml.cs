@@ -74,6 +74,10 @@ namespace Zalvazo.Branding.ProFlightCombat
 			w_curveEditor.w_responseCurve.SaturationY = Values.YSaturationForCalculator;
 			w_curveEditor.w_responseCurve.Deadband    = Values.DeadbandForCalculator;
 			w_curveEditor.w_responseCurve.Curvature   = Values.CurvatureForCalculator;
+			w_xSaturationValue.Text = Values.XSaturation.ToString();
+			w_ySaturationValue.Text = Values.YSaturation.ToString();
+			w_deadbandValue.Text    = Values.Deadband.ToString();
+			w_curvatureValue.Text   = Values.Curvature.ToString();
 
 			switch ( Values.Curve )
 			{
