@@ -1,3 +1,4 @@
+using Zalvazo.Helpers;
 using Zalvazo.WPF_ControlLib;
 
 namespace Zalvazo.Branding.ProFlightCombat
@@ -116,8 +117,7 @@ namespace Zalvazo.Branding.ProFlightCombat
 
         private static void WriteUInt16(byte[] data, int offset, ushort value)
         {
-            data[offset] = (byte)(value >> 8);
-            data[offset + 1] = (byte)value;
+            GeneralHelpers.ToBigEndianByteArray(value).CopyTo(data, offset);
         }
 
         private static ushort ReadUInt16(byte[] data, int offset)
