@@ -51,16 +51,13 @@ namespace Zalvazo.Branding.ProFlightCombat {
 			w_languageSelectGrid.ApplyLocalizationStrings();
 		}
 		/// <summary>
-		/// Setting IsChecked already fires the Checked handler, which raises the open event, so
-		/// Open raises it twice when the box was unchecked; Close behaves the same way.
+		/// Setting IsChecked fires the Checked or Unchecked handler, which raises the open or closed event.
 		/// </summary>
 		public void Open() {
 			w_langguageCheckBox.IsChecked = true;
-			RaiseLanguageSelectionOpenEvent();
 		}
 		public void Close() {
 			w_langguageCheckBox.IsChecked = false;
-			RaiseLanguageSelectionClosedEvent();
 		}
 		#endregion Public Methods
 
@@ -74,13 +71,12 @@ namespace Zalvazo.Branding.ProFlightCombat {
 			RaiseEvent(newEventArgs);
 		}
 		/// <summary>
-		/// After a language is picked, the panel closes only if it was open, so no closed event is
-		/// raised for an already closed panel.
+		/// After a language is picked, the panel closes only if it was open; the Unchecked handler then
+		/// raises the closed event, so none is raised for an already closed panel.
 		/// </summary>
 		private void Event_Language_Changed(NoArgs args) {
 			if (w_langguageCheckBox.IsChecked == true) {
 				w_langguageCheckBox.IsChecked = false;
-				RaiseLanguageSelectionClosedEvent();
 			}
 		}
 		private void Event_LangguageCheckBox_Unchecked(object sender, RoutedEventArgs e) {
