@@ -183,21 +183,21 @@ namespace ProFlightCombat.Rhino
         private void FireUploadFailedEvent(object[] args)
         {
             // The args are null if the bulk device passed anything other than ErrorEventArgs.
-            System.IO.ErrorEventArgs test = args[0] as System.IO.ErrorEventArgs;
+            System.IO.ErrorEventArgs errorArgs = args[0] as System.IO.ErrorEventArgs;
 
             if (UploadFailed != null)
             {
-                UploadFailed(this, test);
+                UploadFailed(this, errorArgs);
             }
         }
 
         private void FireUploadProgressUpdatedEvent(object[] args)
         {
-            ProgressEventArgs test = args[0] as ProgressEventArgs;
+            ProgressEventArgs progressArgs = args[0] as ProgressEventArgs;
 
             if (UploadProgressUpdated != null)
             {
-                UploadProgressUpdated(this, test);
+                UploadProgressUpdated(this, progressArgs);
             }
         }
 
@@ -235,13 +235,13 @@ namespace ProFlightCombat.Rhino
 
         private void ProcessNewHidData(object[] args)
         {
-            Zalvazo.Devices.HidDataEventArgs test = args[0] as Zalvazo.Devices.HidDataEventArgs;
+            Zalvazo.Devices.HidDataEventArgs hidArgs = args[0] as Zalvazo.Devices.HidDataEventArgs;
             // Byte 1 marks an axis data store reply, and all other reports are ignored. The
             // settings follow a 5-byte header.
-            if (test.Data[1] == AxisDataStoreId)
+            if (hidArgs.Data[1] == AxisDataStoreId)
             {
                 CurveValues vals = new CurveValues();
-                vals.Deserialize(test.Data, ReceiveDataHeaderSize);
+                vals.Deserialize(hidArgs.Data, ReceiveDataHeaderSize);
 
                 if (AxisDataReceived != null)
                 {
