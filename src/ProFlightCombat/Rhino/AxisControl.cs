@@ -114,14 +114,14 @@ namespace ProFlightCombat.Rhino
 
             // Scales the raw axis value onto the table's 0 to 2048 range. For example, 511 with
             // MaxAxisValue 1022 becomes 1024.
-            int returnValue = (int) (((double) value / (double)MaxAxisValue) * 2048);
+            int returnValue = (int) (((double) value / MaxAxisValue) * CurveLookupArraySize);
 
             int index;
             int rangeStart = -1;
             int rangeEnd = -1;
             // A falling curve is detected from its end points, and it is then searched for outputs
             // at or below the target instead of at or above.
-            bool inverted = (m_curveValues[0] > m_curveValues[2047]);
+            bool inverted = (m_curveValues[0] > m_curveValues[CurveLookupArraySize - 1]);
             for (index = 0; index < CurveLookupArraySize; index++)
             {
                 if (inverted)
@@ -197,8 +197,8 @@ namespace ProFlightCombat.Rhino
             int count = rangeEnd - rangeStart;
             index = rangeStart + (count / 2);
 
-            x = (double)index/(double)CurveLookupArraySize;
-            y = (double)m_curveValues[index] / (double)CurveLookupArraySize;
+            x = (double)index/CurveLookupArraySize;
+            y = (double)m_curveValues[index] / CurveLookupArraySize;
         }
     }
 }

@@ -141,7 +141,7 @@ namespace ProFlightCombat.Rhino
             // Add command data if there is some
             if (commandData != null)
             {
-                Array.Copy(commandData, 0, data, 4, commandData.Length);
+                Array.Copy(commandData, 0, data, TransmitDataHeaderSize, commandData.Length);
             }
 
             return data;

@@ -293,6 +293,6 @@ namespace ProFlightCombat.Rhino.Pages
         String                                      m_uploadingAxisString = "Uploading the default X-Axis configuration.";
         String                                      m_samplingDataString = "Recording sample data, please do not touch the stick.";
         String                                      m_uploadingUserAxisString = "Reconfiguring the X-Axis data.";
-        CurveValues                                 m_initalValues = new CurveValues(0, default(AxisResponseCurve.CurveType), 1000, 1000, 0, 500, 0);
+        CurveValues                                 m_initalValues = new CurveValues(0, default(AxisResponseCurve.CurveType), CurveValues.MaxAttributeValue, CurveValues.MaxAttributeValue, 0, CurveValues.MaxAttributeValue / 2, 0);
     }
 }
